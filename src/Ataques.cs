@@ -47,7 +47,7 @@ public class Ataques : MonoBehaviour
     {
         SoundManager.CrearSonido(sonidos[0], transform.position, true);
         
-        var zona = player.agachado ? zonaDeImpacto : zonaDeImpacto_agachado;
+        var zona = player.agachado ? zonaDeImpacto_agachado : zonaDeImpacto;
         Collider2D[] hits = Physics2D.OverlapCircleAll(zona.position, hitRadius, capaDeEnemigos);
         foreach(Collider2D enemigo in hits)
         {
