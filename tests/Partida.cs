@@ -23,7 +23,22 @@ static class Partida
         foreach (var linea in lineas) Juego.Ejecutar(linea);
     }
 
+    /// <summary>Juega fotograma a fotograma (con la entrada dada) hasta que se cumple la condición.</summary>
+    public static void Hasta(System.Func<bool> condicion, string entrada = "", int maximo = 900)
+    {
+        for (int i = 0; !condicion(); i++)
+        {
+            Assert.True(i < maximo, "no llegó a cumplirse en " + maximo + " fotogramas");
+            Juego.Ejecutar("1" + (entrada == "" ? "" : ", " + entrada));
+        }
+    }
+
     public static GameObject Licarion => GameObject.Find("Licarion");
+    public static Player Jugador => Licarion.GetComponent<Player>();
+    public static Estadisticas Estadisticas => Licarion.GetComponent<Estadisticas>();
+    public static Characters Personaje(string nombre) => GameObject.Find(nombre).GetComponent<Characters>();
+    public static int Vida(string nombre) => Campo<int>(Personaje(nombre), "vidaActual");
+    public static int Cuantos<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Length;
 
     public static T Componente<T>(string objeto) => GameObject.Find(objeto).GetComponent<T>();
 
@@ -32,9 +47,10 @@ static class Partida
     public static string Estado(string objeto) => GameObject.Find(objeto).GetComponent<Animator>().GetCurrentStateName();
 
     /// <summary>Lleva a Licarion junto a lo que se prueba, en el suelo, como si hubiera caminado hasta allí.</summary>
-    public static void Colocar(float x)
+    public static void Colocar(float x, float y = 0.9f)
     {
-        Licarion.transform.position = new Vector3(x, 0.9f, 0);
+        Licarion.transform.position = new Vector3(x, y, 0);
+        Licarion.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         Juego.Ejecutar("2");
     }
 }
