@@ -35,7 +35,7 @@ static class Partida
 
     public static GameObject Licarion => GameObject.Find("Licarion");
     public static Player Jugador => Licarion.GetComponent<Player>();
-    public static Estadisticas Estadisticas => Licarion.GetComponent<Estadisticas>();
+    public static Estadisticas Datos => Licarion.GetComponent<Estadisticas>();
     public static Characters Personaje(string nombre) => GameObject.Find(nombre).GetComponent<Characters>();
     public static int Vida(string nombre) => Campo<int>(Personaje(nombre), "vidaActual");
     public static int Cuantos<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Length;
@@ -51,6 +51,7 @@ static class Partida
     {
         Licarion.transform.position = new Vector3(x, y, 0);
         Licarion.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        Licarion.transform.localScale = Vector3.one;
         Juego.Ejecutar("2");
     }
 }
