@@ -640,6 +640,7 @@ public class Characters : MonoBehaviour
         transform.localScale = orientacionInicial;
         estado = estadoInicial;
         gameObject.tag = "Enemy";
+        cajaDeContacto.tag = "Enemy";
     }
 
     public IEnumerator MostrarBarra(float time){

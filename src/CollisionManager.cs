@@ -53,7 +53,8 @@ public class CollisionManager : MonoBehaviour
         GameObject[] enemigosMuertos = GameObject.FindGameObjectsWithTag("EnemyDead");
         foreach(GameObject enemigo in enemigosMuertos)
         {
-            enemigo.GetComponent<Characters>().Revivir();
+            // La caja de contacto tambien lleva el tag EnemyDead, pero no es un personaje.
+            if(enemigo.GetComponent<Characters>() != null) enemigo.GetComponent<Characters>().Revivir();
         }
     }
     private void OnTriggerEnter2D(Collider2D collision)

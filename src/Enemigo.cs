@@ -2,7 +2,7 @@
  * Tracks an enemy's health and draws it on a health bar that appears when the enemy is hit. The
  * bar appears on a hit and hides again after delay seconds without further hits. Every frame the
  * bar is scaled to the health fraction, and the reflejo image eases toward that fraction. Touching
- * the player makes the enemy call TakeDamage on the object named "Player".
+ * the player hurts it through Estadisticas.TakeDamage with this enemy's damage.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -84,10 +84,8 @@ public class Enemigo : MonoBehaviour
  
         if (col.gameObject.tag == "Player")
         {
-            player = GameObject.Find("Player").GetComponent<Player>();
-            // Only the object named "Player" receives the message, through whichever of its
-            // components has a TakeDamage method that takes no argument.
-            player.SendMessage("TakeDamage");
+            player = GameObject.Find("Licarion").GetComponent<Player>();
+            player.GetComponent<Estadisticas>().TakeDamage(damage, true, false, player.transform.position, transform.position);
         }
     }
 }
