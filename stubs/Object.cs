@@ -39,7 +39,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component).gameObject;
-            GameObject copy = PlayerLoop.Clone(source, position, out Dictionary<Object, Object> map);
+            PlayerLoop.Clone(source, position, out Dictionary<Object, Object> map);
             return (T)map[original];
         }
 
