@@ -101,7 +101,7 @@ namespace UnityEngine
         internal static bool Alive(Component c) => !c.destroyed && !c.owner.isPrefab && c.owner.activeInHierarchy;
 
         internal static IEnumerable<T> Live<T>() where T : Component =>
-            objects.Where(o => !o.isPrefab && o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
+            GameObject.Live.SelectMany(o => o.components.OfType<T>()).ToList();
 
         private static List<MonoBehaviour> Running(bool onlyStarted = true) =>
             behaviours.Where(b => Alive(b) && b.enabled && b.awoken && (b.started || !onlyStarted)).ToList();
