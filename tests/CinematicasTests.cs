@@ -7,7 +7,6 @@ using static Partida;
 public class CinematicasTests
 {
     static string Texto(Characters c, string campo) => Campo<GameObject>(c, campo).GetComponent<TextMeshProUGUI>().text;
-    static GameObject Panel => Campo<GameObject>(Componente<CanvasController>("CanvasController"), "panel");
 
     // Una línea: se escribe letra a letra, Jump la completa y el siguiente Jump sigue.
     static void Decir(Characters quien, int indice)
@@ -34,9 +33,8 @@ public class CinematicasTests
             Hasta(() => cartel.boton.activeSelf, "Horizontal=1");
             Jugar("1, E");
             Assert.Equal("ShowPanelInfo", Estado("Panel"));
-            Assert.Equal(GameMaster.instancia.tutoriales.lista[0].textoDelTutorial,
-                Campo<GameObject>(Componente<CanvasController>("CanvasController"), "mensaje").GetComponent<TextMeshProUGUI>().text);
-            Assert.Equal(icono, Campo<GameObject>(Componente<CanvasController>("CanvasController"), "iconoDeAccion").GetComponent<SpriteRenderer>().sprite.name);
+            Assert.Equal(GameMaster.instancia.tutoriales.lista[0].textoDelTutorial, DelHud<TextMeshProUGUI>("mensaje").text);
+            Assert.Equal(icono, DelHud<SpriteRenderer>("iconoDeAccion").sprite.name);
             Assert.False(cartel.boton.activeSelf);
             Hasta(() => Estado("Panel") == "ClosePanelInfo", "Horizontal=1", 60);
         }

@@ -92,7 +92,7 @@ public class CombateTests
         Assert.Equal(12, Flechas[0].GetComponent<Rigidbody2D>().velocity.x);
         Assert.Equal(11, ataques.carcajActual);
         Jugar("1");
-        Assert.Equal("11", Texto("Flechas"));
+        Assert.Equal("11", DelHud<TMPro.TextMeshProUGUI>("flechas").text);
 
         Hasta(() => Jugador.nuevoEstado == Player.PlayerState.Quieto);
         Jugar("1, Horizontal=-1", "2, Fire 3", "30");
@@ -118,9 +118,6 @@ public class CombateTests
         Assert.Equal(Player.PlayerState.Quieto, Jugador.nuevoEstado);
         Assert.Equal(0, ataques.carcajActual);
     }
-
-    static string Texto(string objeto) => Campo<GameObject>(Componente<CanvasController>("CanvasController"), "flechas")
-        .GetComponent<TMPro.TextMeshProUGUI>().text;
 
     [Fact]
     public void LaFlechaHiereYProvocaSeClavaEnElSueloOSeDesvanece()

@@ -42,6 +42,9 @@ static class Partida
 
     public static T Componente<T>(string objeto) => GameObject.Find(objeto).GetComponent<T>();
 
+    /// <summary>Un componente del objeto que el campo dado de CanvasController señala.</summary>
+    public static T DelHud<T>(string campo) => Campo<GameObject>(Componente<CanvasController>("CanvasController"), campo).GetComponent<T>();
+
     public static T Campo<T>(object o, string campo) => (T)Escenas.Leer(o, campo);
 
     public static string Estado(string objeto) => GameObject.Find(objeto).GetComponent<Animator>().GetCurrentStateName();

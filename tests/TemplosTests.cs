@@ -47,10 +47,9 @@ public class TemplosTests
         Assert.Equal(3, ruido.m_AmplitudeGain);
         Assert.Equal(1, Favores.favorDemeter);
         Jugar("73");
-        var canvas = Componente<CanvasController>("CanvasController");
         Assert.Equal("ShowPanelInfo", Estado("Panel"));
-        Assert.Equal(GameMaster.instancia.habilidades.lista[0].textoDeHabilidad, Campo<GameObject>(canvas, "mensaje").GetComponent<TMPro.TextMeshProUGUI>().text);
-        Assert.Equal("Habilidad 0", Campo<GameObject>(canvas, "iconoDeAccion").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal(GameMaster.instancia.habilidades.lista[0].textoDeHabilidad, DelHud<TMPro.TextMeshProUGUI>("mensaje").text);
+        Assert.Equal("Habilidad 0", DelHud<SpriteRenderer>("iconoDeAccion").sprite.name);
         Jugar("180");
         Assert.Equal("ClosePanelInfo", Estado("Panel"));
         Assert.Equal(Player.PlayerState.Rezando, Jugador.nuevoEstado);
