@@ -60,7 +60,7 @@ public class Player : Characters
     [Header("Componentes y otros")]
     private AnimatorStateInfo animatorState;
 
-    private bool puedeDisparar = true;
+    private bool puedeDisparar = true, recargando;
     
     private float tiempoInputBuffer;
 
@@ -102,8 +102,9 @@ public class Player : Characters
 
     private IEnumerator RecargarArco()
     {
+        recargando = true;
         yield return new WaitForSeconds(ataques.cadenciaDisparo);
-        puedeDisparar = true;
+        puedeDisparar = true; recargando = false;
     }
 
     private void Update() 
@@ -144,10 +145,14 @@ public class Player : Characters
         if(usaArco == true && nuevoEstado != PlayerState.InDamage) 
         { 
             // Aquí reviso si ya se realizó el disparo.
-            puedeDisparar = false; 
+            puedeDisparar = false; usaArco = false;
             inputBuffer.Enqueue("shot"); 
             Invoke("QuitAction", 0.2f); 
         }
+
+        // Si un golpe corta el disparo, el arco se recarga igual.
+        if(nuevoEstado == PlayerState.InDamage && puedeDisparar == false && recargando == false) 
+        { StartCoroutine(RecargarArco()); }
         
         // Actualizo los valores en el animator.
         animator.SetFloat("Speed Y", rb2d.velocity.y);

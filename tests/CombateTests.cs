@@ -108,7 +108,10 @@ public class CombateTests
         Hasta(() => Flechas.Length == 1, "Vertical=-1");
         Assert.Equal(0.6f, Flechas[0].transform.position.y, 2);
 
-        Jugar("60", "10, Jump", "2, Jump, Fire 3");
+        // Al levantarse no sale una segunda flecha.
+        Jugar("60");
+        Assert.Equal(9, ataques.carcajActual);
+        Jugar("10, Jump", "2, Jump, Fire 3");
         Assert.Equal("AirShot", Estado("Licarion"));
         Hasta(() => ataques.carcajActual == 8);
 
@@ -117,6 +120,13 @@ public class CombateTests
         Jugar("2, Fire 3", "30");
         Assert.Equal(Player.PlayerState.Quieto, Jugador.nuevoEstado);
         Assert.Equal(0, ataques.carcajActual);
+
+        // Un golpe que corta el disparo no deja el arco bloqueado.
+        ataques.carcajActual = 5;
+        Jugar("2, Fire 3");
+        Datos.TakeDamage(1, true, false, Licarion.transform.position, Licarion.transform.position + new Vector3(1, 0, 0));
+        Jugar("60", "2, Fire 3", "20");
+        Assert.Equal(4, ataques.carcajActual);
     }
 
     [Fact]
