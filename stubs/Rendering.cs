@@ -88,7 +88,8 @@ namespace UnityEngine.UI
     public class Image : Behaviour
     {
         public Sprite sprite;
-        public float fillAmount = 1;
+        float fill = 1;
+        public float fillAmount { get => fill; set => fill = Math.Clamp(value, 0f, 1f); }
     }
 
     public class RawImage : Behaviour
