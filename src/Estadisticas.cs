@@ -83,7 +83,7 @@ public class Estadisticas : MonoBehaviour
         yield return new WaitForSeconds(s);
         do
         {
-            aguanteActual+=indiceRegeneracion;
+            aguanteActual = Mathf.Clamp(aguanteActual + indiceRegeneracion, 0, aguanteMax);
             yield return new WaitForSeconds(0.025f);
             if (cubriendo)
             {
@@ -118,7 +118,7 @@ public class Estadisticas : MonoBehaviour
                 SoundManager.CrearSonido(sonidos[1], transform.position, false);
             }
         }
-        else if(cubriendo && aguanteActual <= 0 || !cubriendo)
+        else if(cubriendo && aguanteActual <= 0 || !cubriendo || trueDamage)
         {
             SoundManager.CrearSonido(sonidos[2], transform.position, false);
             saludActual -= 1;

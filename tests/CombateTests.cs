@@ -32,6 +32,12 @@ public class CombateTests
         Jugar("40, Horizontal=-1");
         Assert.Equal(2, Datos.aguanteActual, 2);
         Hasta(() => Datos.aguanteActual > 2.2f);
+        // Lejos, se llena justo hasta el máximo.
+        Colocar(15);
+        Hasta(() => Datos.aguanteActual >= 3);
+        Jugar("5");
+        Assert.Equal(3, Datos.aguanteActual);
+        Hasta(() => Esqueleto.estado == Characters.Estados.Deambulando);
 
         Colocar(Esqueleto.transform.position.x - 3);
         Jugar("5, Fire 2, Vertical=-1");

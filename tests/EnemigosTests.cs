@@ -57,7 +57,9 @@ public class EnemigosTests
 
         // Tocar la caja de contacto hiere, aunque se cubra con el escudo.
         Jugar("20");
-        Colocar(Esqueleto.transform.position.x - 0.5f);
+        Colocar(Esqueleto.transform.position.x - 9);
+        Jugar("3, Fire 2");
+        Licarion.transform.position = Esqueleto.transform.position + new Vector3(-0.5f, 0.1f, 0);
         Jugar("3, Fire 2");
         Assert.Equal(4, Datos.saludActual);
     }
