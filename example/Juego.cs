@@ -141,7 +141,7 @@ public static class Juego
 
         foreach (var c in Escenas.Todos<Characters>().Where(c => !(c is Player) && EnPantalla(c.gameObject)))
             s.AppendLine($"{c.name} x={F(c.transform.position.x)} y={F(c.transform.position.y)} estado={c.estado} vidaActual={Leer(c, "vidaActual")} " +
-                         $"tag={c.tag} anim={Anim(c.gameObject)}{(c.barraDeSalud.activeSelf ? " barra=" + F(((GameObject)Leer(c, "nivelDeBarra")).transform.localScale.x) : "")}{Globo(c)}");
+                         $"tag={c.tag} anim={Anim(c.gameObject)}{(c.barraDeSalud != null && c.barraDeSalud.activeSelf ? " barra=" + F(((GameObject)Leer(c, "nivelDeBarra")).transform.localScale.x) : "")}{Globo(c)}");
 
         var otros = new List<string>();
         foreach (var t in Escenas.Todos<Templos>().Where(t => EnPantalla(t.gameObject)))

@@ -255,7 +255,7 @@ public class Characters : MonoBehaviour
         cmShake = GameObject.Find("CM vcam1").GetComponent<CinemachineShake>(); //Busca el efecto shake de Cinemachine
         gm = GameObject.Find("Game Master").GetComponent<GameMaster>();
         
-        if(nombre != 0){
+        if(nombre != 0 && barraDeSalud != null){
             barraDeSalud.SetActive(false);
         }
 
@@ -447,7 +447,7 @@ public class Characters : MonoBehaviour
         if(ultimaEspera != null){
             StopCoroutine(ultimaEspera);
         }
-        velocidad *= multiplicador; 
+        velocidad = velocidadInicial * multiplicador; 
         estado = Estados.Persiguiendo;
     }
 

@@ -98,15 +98,20 @@ public class EnemigosTests
 
         Colocar(15);
         Hasta(() => Esqueleto.estado == Characters.Estados.Regresando);
+        // Herido mientras vuelve, sin ver al jugador, no acelera más.
+        Colocar(Esqueleto.transform.position.x - 9);
+        Jugar("2, Fire 3");
+        Hasta(() => Vida("Esqueleto") == 20);
+        Assert.Equal(2.7f, Esqueleto.velocidad, 2);
         Hasta(() => Esqueleto.estado == Characters.Estados.Deambulando);
         Assert.Equal(34, Esqueleto.transform.position.x, 2);
 
         Colocar(Esqueleto.transform.position.x - 7);
         Jugar("2, Fire 3");
-        Hasta(() => Vida("Esqueleto") == 20);
+        Hasta(() => Vida("Esqueleto") == 10);
         Assert.True(Esqueleto.barraDeSalud.activeSelf);
         Jugar("20");
-        Assert.Equal(0.66f, Campo<GameObject>(Esqueleto, "nivelDeBarra").transform.localScale.x, 2);
+        Assert.Equal(0.33f, Campo<GameObject>(Esqueleto, "nivelDeBarra").transform.localScale.x, 2);
         Hasta(() => !Esqueleto.barraDeSalud.activeSelf, maximo: 130);
 
         var gm = GameMaster.instancia;
