@@ -45,6 +45,7 @@ public class Skills : MonoBehaviour
     private void CuracionDemeter()
     {
         if(estadisticas.saludActual == estadisticas.saludMax) return;
+        if(gods.favorDemeter < 1) return;
         player.nuevoEstado = Player.PlayerState.Skill;
         estadisticas.magiaActual--;
         StartCoroutine(CancelSkill(0f));

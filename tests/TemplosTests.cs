@@ -67,6 +67,10 @@ public class TemplosTests
     public void DemeterCuraSegunSuFavorYNoConSaludCompleta()
     {
         EnDemoA();
+        // Sin el favor de Deméter no gasta magia.
+        Datos.saludActual = 2;
+        Jugar("1, Alpha1", "2");
+        Assert.Equal(2, Datos.magiaActual);
         Rezar(12);
         Datos.saludActual = 2;
         Jugar("1, Alpha1");
