@@ -179,7 +179,7 @@ public class Player : Characters
             case PlayerState.Corriendo:
 
                 StopAndRun();
-                if(rb2d.velocity.x == 0){ animator.Play("Idle"); nuevoEstado = PlayerState.Quieto; }
+                if(rb2d.velocity.x == 0 && nuevoEstado == PlayerState.Corriendo){ animator.Play("Idle"); nuevoEstado = PlayerState.Quieto; }
 
             break;
 
@@ -569,11 +569,11 @@ public class Player : Characters
 
         if(nuevoEstado == PlayerState.PrimerAtaque) { nuevoMovimiento = false; }
         
-        if(movimiento == true) { inputBuffer.Enqueue("move"); Invoke("QuitAction", 0.1f); }
+        if(movimiento == true) { inputBuffer.Enqueue("move"); Invoke("QuitarAccionCorta", 0.1f); }
 
-        if(usaEscudo == true) { inputBuffer.Enqueue("shield"); Invoke("QuitAction", 0.1f); }
+        if(usaEscudo == true) { inputBuffer.Enqueue("shield"); Invoke("QuitarAccionCorta", 0.1f); }
         
-        if(agachado == true) { inputBuffer.Enqueue("cover"); Invoke("QuitAction", 0.1f); }
+        if(agachado == true) { inputBuffer.Enqueue("cover"); Invoke("QuitarAccionCorta", 0.1f); }
         
         GetAnim();
         
@@ -649,7 +649,7 @@ public class Player : Characters
         { vieneDeCaer = true; OverlapAnimation(overlapAnimation); nuevoEstado = overlapState; }
         
         // Parte del buffer
-        if(usaEscudo == true) { inputBuffer.Enqueue("shield"); Invoke("QuitAction", 0.1f); }
+        if(usaEscudo == true) { inputBuffer.Enqueue("shield"); Invoke("QuitarAccionCorta", 0.1f); }
 
         if(animatorState.IsName(nextAnimation)) { nuevoEstado = nextState; }
     }
@@ -699,9 +699,9 @@ public class Player : Characters
     {
         GetAnim();
 
-        if(agachado == false) { inputBuffer.Enqueue("noCover"); Invoke("QuitAction", 0.1f); }
+        if(agachado == false) { inputBuffer.Enqueue("noCover"); Invoke("QuitarAccionCorta", 0.1f); }
 
-        if(usaEscudo == true) { inputBuffer.Enqueue("shield"); Invoke("QuitAction", 0.1f); }
+        if(usaEscudo == true) { inputBuffer.Enqueue("shield"); Invoke("QuitarAccionCorta", 0.1f); }
         
         if(animatorState.IsName(nextAnimation)) { nuevoEstado = nextState; }
     }
@@ -710,7 +710,7 @@ public class Player : Characters
     {
         GetAnim();
         
-        if(agachado == false) { inputBuffer.Enqueue("noCover"); Invoke("QuitAction", 0.1f); }
+        if(agachado == false) { inputBuffer.Enqueue("noCover"); Invoke("QuitarAccionCorta", 0.1f); }
 
         /////////////// Parte del buffer ///////////////
         if(usaEscudo == true) 
@@ -743,6 +743,18 @@ public class Player : Characters
 
     protected void QuitAction() 
     { if(inputBuffer.Count > 0) { inputBuffer.Dequeue(); } }
+
+    // Las acciones cortas (move, shield, cover, noCover) quitan la suya, no un ataque o disparo guardado.
+    protected void QuitarAccionCorta() 
+    { 
+        Queue<string> resto = new Queue<string>(); bool quitada = false;
+        foreach(string accion in inputBuffer) 
+        { 
+            if(quitada == false && accion != "attack" && accion != "shot") { quitada = true; } 
+            else { resto.Enqueue(accion); } 
+        }
+        inputBuffer = resto;
+    }
     
     // Método público creado para llamarse desde otro estado.
 

@@ -62,6 +62,10 @@ public class CombateTests
         Jugar("8");
         Assert.NotEqual(0, Sonidos("Espadazo"));
         Hasta(() => Jugador.nuevoEstado == Player.PlayerState.Quieto);
+
+        // Moverse durante el ataque no borra el siguiente ataque guardado.
+        Jugar("1, Fire 1", "3", "1, Fire 1, Horizontal=1", "14, Horizontal=1");
+        Hasta(() => Estado("Licarion") == "Attack2", "", 30);
     }
 
     [Fact]
