@@ -80,6 +80,7 @@ public class CinemachineShake : MonoBehaviour
 
     public void Shake(float intensity, float time)
     {
+        if(ultimoShake != null) StopCoroutine(ultimoShake);
         ultimoShake = StartCoroutine(IniciarEfectoShake(intensity, time));
     }
 
@@ -94,8 +95,7 @@ public class CinemachineShake : MonoBehaviour
 
     public void StopShake(float intensity)
     {
-        // Only the latest shake is tracked. An earlier shake that is still running keeps its own
-        // timer and sets the amplitude to 0 when it ends.
+        // Only the latest shake can be running: Shake stops the earlier one before it starts.
         StopCoroutine(ultimoShake);
         perlin.m_AmplitudeGain = Mathf.Lerp(intensity, 0f, 1f);
     }

@@ -27,6 +27,7 @@ public class Control : MonoBehaviour
     private bool estaSaltando;
     private float tiempoRestanteDeSalto;
     private int saltosTotales;
+    private int saltosUsados;
     private bool reiniciarSaltos;
     private float coyoteTimeRestante;
     private Queue<string> jumpBuffer;
@@ -127,7 +128,7 @@ public class Control : MonoBehaviour
             if(jumpBuffer.Count > 0 && jumpBuffer.Peek() == "jump")
             {
                 saltosTotales += 1;
-                jumpBuffer.Dequeue();
+                jumpBuffer.Dequeue(); saltosUsados += 1;
                 
                 Invoke("FixJumps", 0.12f);
                 
@@ -165,6 +166,8 @@ public class Control : MonoBehaviour
 
     protected void QuitJump()
     {
+        // Este aviso era de un salto ya usado: el que queda en la cola es más nuevo.
+        if(saltosUsados > 0) { saltosUsados -= 1; return; }
         if(jumpBuffer.Count > 0)
         {
             jumpBuffer.Dequeue();
