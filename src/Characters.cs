@@ -255,7 +255,7 @@ public class Characters : MonoBehaviour
         cmShake = GameObject.Find("CM vcam1").GetComponent<CinemachineShake>(); //Busca el efecto shake de Cinemachine
         gm = GameObject.Find("Game Master").GetComponent<GameMaster>();
         
-        if(nombre != 0 && barraDeSalud != null){
+        if(nombre != Personajes.Licarion && barraDeSalud != null){
             barraDeSalud.SetActive(false);
         }
 
@@ -406,13 +406,13 @@ public class Characters : MonoBehaviour
     }
     private void FixedUpdate() {
         if(npc){
-            RaycastHit2D raycast1 = Physics2D.Raycast(detectorSuelo.position, finDetectorSuelo, Mathf.Abs(finDetectorSuelo.y), capaDeTerreno);
-            RaycastHit2D raycast2 = Physics2D.Raycast(detectorSaltoB.position, finSaltoB * transform.localScale.x, finSaltoB.x, capaDeTerreno);
-            RaycastHit2D raycast3 = Physics2D.Raycast(detectorSaltoM.position, finSaltoM * transform.localScale.x, finSaltoM.x, capaDeTerreno);
-            RaycastHit2D raycast4 = Physics2D.Raycast(detectorSueloA.position, finSaltoA * transform.localScale.x, finSaltoA.x, capaDeTerreno);
+            RaycastHit2D raycastSuelo = Physics2D.Raycast(detectorSuelo.position, finDetectorSuelo, Mathf.Abs(finDetectorSuelo.y), capaDeTerreno);
+            RaycastHit2D raycastSaltoB = Physics2D.Raycast(detectorSaltoB.position, finSaltoB * transform.localScale.x, finSaltoB.x, capaDeTerreno);
+            RaycastHit2D raycastSaltoM = Physics2D.Raycast(detectorSaltoM.position, finSaltoM * transform.localScale.x, finSaltoM.x, capaDeTerreno);
+            RaycastHit2D raycastSaltoA = Physics2D.Raycast(detectorSueloA.position, finSaltoA * transform.localScale.x, finSaltoA.x, capaDeTerreno);
 
-            saltoBajo = raycast2 && !raycast3 && !raycast4;
-            debeVolver = raycast3 && raycast4 || !raycast1;
+            saltoBajo = raycastSaltoB && !raycastSaltoM && !raycastSaltoA;
+            debeVolver = raycastSaltoM && raycastSaltoA || !raycastSuelo;
         }     
     }
 
@@ -587,11 +587,11 @@ public class Characters : MonoBehaviour
         animator.SetFloat("Speed X", Mathf.Abs(rb2d.velocity.x));
     }
 
-    IEnumerator Esperar(float s, bool b){
+    IEnumerator Esperar(float s, bool haciaDerecha){
         esperando = true;
         estado = Estados.Quieto;
         Frenar();  
-        irHaciaDerecha = b;
+        irHaciaDerecha = haciaDerecha;
         yield return new WaitForSeconds(s);
         estado = Estados.Deambulando;
         esperando = false;
