@@ -103,18 +103,18 @@ public class Control : MonoBehaviour
         }
     }
     
-    public void Rebote(Vector3 player, Vector3 hit)
+    public void Rebote(Vector3 jugador, Vector3 hit)
     {
         Vector2 ganacia = new Vector2 (velocidadRebote.x, velocidadRebote.y);
         Vector2 perdida = new Vector2 (-velocidadRebote.x, velocidadRebote.y);
         
         rb2d.velocity = new Vector2(0, 0);
-        if(player.x > hit.x)
+        if(jugador.x > hit.x)
         {
             transform.localScale = new Vector3(-1f, 1f, 1f);
             rb2d.AddForce (ganacia, ForceMode2D.Impulse);
         }
-        else if(player.x < hit.x)
+        else if(jugador.x < hit.x)
         {
             transform.localScale = new Vector3(1f, 1f, 1f);
             rb2d.AddForce(perdida, ForceMode2D.Impulse);

@@ -104,7 +104,7 @@ public class Estadisticas : MonoBehaviour
             interrumpido = false;
             if (afectaAguante)
             {
-                aguanteActual = Mathf.Clamp(aguanteActual -= damage, 0, aguanteMax);
+                aguanteActual = Mathf.Clamp(aguanteActual - damage, 0, aguanteMax);
 
                 if (regenerando)
                 {
@@ -150,12 +150,12 @@ public class Estadisticas : MonoBehaviour
 
     public void Curar(int bonus)
     {
-        saludActual = Mathf.Clamp(saludActual += bonus, 1, saludMax);
+        saludActual = Mathf.Clamp(saludActual + bonus, 1, saludMax);
     }
 
     public void DarMagia(int bonus)
     {
-        magiaActual = Mathf.Clamp(magiaActual += bonus, 1, magiaMax);
+        magiaActual = Mathf.Clamp(magiaActual + bonus, 1, magiaMax);
     }
     public void CheckIsDead()
     {
