@@ -84,7 +84,7 @@ public class Flecha : MonoBehaviour
 
             Characters personaje = collision.GetComponent<Characters>();
 
-            collision.GetComponent<Characters>().ActualizarVida(dañoDeFlecha);
+            personaje.ActualizarVida(dañoDeFlecha);
             
             // The damage is applied first, and provocation only happens while the enemy is still
             // in its initial state, so an enemy already provoked is not provoked again.
@@ -100,10 +100,8 @@ public class Flecha : MonoBehaviour
         if (collision.gameObject.tag == "Player" && enemiga)
         {
 
-            Estadisticas _player = collision.GetComponent<Estadisticas>();
-
             // The hit passes both the player's and the arrow's positions along with the damage.
-            _player.GetComponent<Estadisticas>().TakeDamage(dañoDeFlecha, false, false, collision.transform.position, transform.position);
+            collision.GetComponent<Estadisticas>().TakeDamage(dañoDeFlecha, false, false, collision.transform.position, transform.position);
             Destroy(gameObject);
 
         }

@@ -71,7 +71,7 @@ public class Teleport_Fantasma : MonoBehaviour
 
         Instantiate(efectoTeleport, this.transform.position, Quaternion.identity);
         
-        this.gameObject.tag = ("Enemy");
+        this.gameObject.tag = "Enemy";
         character.estado = Characters.Estados.Persiguiendo;
 
         StartCoroutine(TeleportCoolDown());
